@@ -13,7 +13,6 @@ public static class Game
 {
 	public static void Main ()
 	{
-		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		New (Environment.TickCount, "prefs.txt");
 		Console.WriteLine (Status ());
 		for (string line; (line = Console.ReadLine ()) != null;) {
@@ -26,6 +25,7 @@ public static class Game
 	// A fresh launch: no input held, no tweens running, scene 0 loaded.
 	public static void New (int seed, string prefsPath)
 	{
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		UnityEngine.Random.InitState (seed);
 		PlayerPrefs.path = prefsPath;
 		Input.horizontal = Input.vertical = 0;
@@ -122,9 +122,6 @@ public static class Game
 		return o;
 	}
 
-	static AnimationCurve Curve (params float[] timesAndValues) =>
-		new AnimationCurve (Enumerable.Range (0, timesAndValues.Length / 2).Select (i => new Vector2 (timesAndValues [2 * i], timesAndValues [2 * i + 1])).ToArray ());
-
 	// A little smaller than its 2-unit cell, so the spread rays start outside it.
 	static GameObject Fire (float x, float y)
 	{
@@ -156,7 +153,8 @@ public static class Game
 		GameObject sleep = Make ("Sleep");
 		sleep.AddComponent<ParticleSystem> ().Play ();
 		Set (Add<MainController> ("GameController"), "waterImage", water, "firePrefab", fire, "warningPrefab", warning, "mapSize", new Vector2 (16, 10),
-			"spawnWaterByTime", Curve (0, 0, 1, 20, 3, 50), "spawnFireByTime", Curve (0, 6, 120, 2), "spawnWarningsByTime", Curve (0, 5, 120, 1.5f),
+			"spawnWaterByTime", new AnimationCurve (new Vector2 (0, 0), new Vector2 (1, 20), new Vector2 (3, 50)),
+			"spawnFireByTime", new AnimationCurve (new Vector2 (0, 6), new Vector2 (120, 2)), "spawnWarningsByTime", new AnimationCurve (new Vector2 (0, 5), new Vector2 (120, 1.5f)),
 			"maxWater", 100f, "waterLostBySecond", 20f, "fireText", fireText, "gameUI", gameUI, "menuUI", menuUI,
 			"menuSong", menuMusic, "gameSong", gameMusic, "maxScoreText", maxScore, "sleepParticles", sleep).gameObject.tag = "GameController";
 
