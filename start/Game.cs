@@ -78,7 +78,7 @@ public static class Game
 
 	public static T Get<T> (string name) where T : class => GameObject.Find (name)?.GetComponent<T> ();
 
-	static IEnumerable<T> All<T> () where T : class => Engine.objects.Where (o => o.activeInHierarchy).Select (o => o.GetComponent<T> ()).Where (c => c != null);
+	static IEnumerable<T> All<T> () where T : class => Engine.Live ().Select (o => o.GetComponent<T> ()).Where (c => c != null);
 
 	public static string Status ()
 	{

@@ -41,7 +41,7 @@ namespace UnityEngine
 				Remove (child.gameObject);
 		}
 
-		internal static IEnumerable<GameObject> Live () => objects.Where (o => o.activeInHierarchy);
+		public static IEnumerable<GameObject> Live () => objects.Where (o => o.activeInHierarchy);
 		internal static List<Collider2D> Colliders () => Live ().SelectMany (o => o.components.OfType<Collider2D> ()).Where (c => c.enabled).ToList ();
 
 		internal static void Awake (GameObject o)

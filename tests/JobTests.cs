@@ -17,7 +17,7 @@ public class JobTests
 	static Vector3 At (string name) => GameObject.Find (name).transform.position;
 	static MainController Controller => Game.Get<MainController> ("GameController");
 	static T Get<T> (string name) where T : class => Game.Get<T> (name);
-	static List<GameObject> Named (string name) => Engine.objects.Where (o => o.activeInHierarchy && o.name == name).ToList ();
+	static List<GameObject> Named (string name) => Engine.Live ().Where (o => o.name == name).ToList ();
 	static AnimationCurve Every (float seconds) => new AnimationCurve (new Vector2 (0, seconds));
 	static void NoSpread (string fire = "Fire") => Game.Set (Get<FirePropagator> (fire), "timeToCheckPropage", 100f);
 	static string Start () => Play ("move 1 0", "wait 0.1", "move 0 0", "wait 0.2");
