@@ -32,11 +32,15 @@ namespace UnityEngine
 			clone.transform.localRotation = original.transform.localRotation;
 			clone.transform.localScale = original.transform.localScale;
 			foreach (Component c in original.components.Skip (1)) {
-				Component copy = c is MonoBehaviour ? (Component)Activator.CreateInstance (c.GetType ()) : (Component)c.MemberwiseClone ();
-				for (Type t = c.GetType (); c is MonoBehaviour && t != typeof (Component); t = t.BaseType)
-					foreach (FieldInfo f in t.GetFields (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (f.IsPublic || f.IsDefined (typeof (SerializeField)))
-							f.SetValue (copy, f.GetValue (c));
+				Component copy;
+				if (c is MonoBehaviour) {
+					copy = (Component)Activator.CreateInstance (c.GetType ());
+					for (Type t = c.GetType (); t != typeof (Component); t = t.BaseType)
+						foreach (FieldInfo f in t.GetFields (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+							if (f.IsPublic || f.IsDefined (typeof (SerializeField)))
+								f.SetValue (copy, f.GetValue (c));
+				} else
+					copy = (Component)c.MemberwiseClone ();
 				copy.gameObject = clone;
 				clone.components.Add (copy);
 			}

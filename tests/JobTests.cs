@@ -16,10 +16,9 @@ public class JobTests
 	static string Play (params string[] lines) => lines.Select (Game.Run).LastOrDefault (s => s != null);
 	static Vector3 At (string name) => GameObject.Find (name).transform.position;
 	static MainController Controller => Game.Get<MainController> ("GameController");
-	static T Get<T> (string name) where T : class => Game.Get<T> (name);
 	static List<GameObject> Named (string name) => Engine.Live ().Where (o => o.name == name).ToList ();
 	static AnimationCurve Every (float seconds) => new AnimationCurve (new Vector2 (0, seconds));
-	static void NoSpread (string fire = "Fire") => Game.Set (Get<FirePropagator> (fire), "timeToCheckPropage", 100f);
+	static void NoSpread (string fire = "Fire") => Game.Set (Game.Get<FirePropagator> (fire), "timeToCheckPropage", 100f);
 	static string Start () => Play ("move 1 0", "wait 0.1", "move 0 0", "wait 0.2");
 	static void BurnToDeath () => Play ("move -1 0", "wait 1.2", "move 0 0", "wait 2");
 
@@ -122,7 +121,7 @@ public class JobTests
 	{
 		Start ();
 		NoSpread ();
-		ParticleSystem fire = Get<ParticleSystem> ("Fire");
+		ParticleSystem fire = Game.Get<ParticleSystem> ("Fire");
 		Play ("aim 700 300", "press", "wait 1", "aim 380 550", "wait 1", "release", "aim 200 300", "press", "wait 1", "release", "wait 1");
 		Assert.Equal (2, fire.emissionRate, 1);
 		Assert.Matches ("FIRES LEFT: 0! .* fires 0 light 0.20 \\| playing GameMusic FireLeft$", Play ("press", "wait 1.1"));
@@ -132,7 +131,7 @@ public class JobTests
 	public void FireSpreadsIntoAFreeNeighbourCell ()
 	{
 		Start ();
-		Game.Set (Get<FirePropagator> ("Fire"), "timeToCheckPropage", 0.5f, "oddsToPropage", 100f);
+		Game.Set (Game.Get<FirePropagator> ("Fire"), "timeToCheckPropage", 0.5f, "oddsToPropage", 100f);
 		Assert.Matches ("FIRES LEFT: 2! .* fires 2 light 0.46", Play ("wait 0.6"));
 		Assert.Equal (2, Vector3.Distance (Named ("Fire") [0].transform.position, Named ("Fire") [1].transform.position), 3);
 		Assert.Equal (4, Named ("Fire") [1].GetComponent<ParticleSystem> ().emissionRate);
@@ -142,7 +141,7 @@ public class JobTests
 	public void NoSpreadIntoAWallOrATakenSide ()
 	{
 		Start ();
-		Game.Set (Get<CharController> ("Player"), "timeToDie", 100f);
+		Game.Set (Game.Get<CharController> ("Player"), "timeToDie", 100f);
 		GameObject corner = Object.Instantiate (Controller.FirePrefab, new Vector3 (-8, 4, 0), Quaternion.identity);
 		NoSpread (Object.Instantiate (Controller.FirePrefab, new Vector3 (-6, 4, 0), Quaternion.identity).name = "Taken");
 		Game.Set (corner.GetComponent<FirePropagator> (), "timeToCheckPropage", 0.05f, "oddsToPropage", 100f);
