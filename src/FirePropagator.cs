@@ -84,7 +84,7 @@ public class FirePropagator : MonoBehaviour
 			}	
 			// Range(0,100) on ints yields 0..99, so odds of 100 always spread; each side is
 			// claimed at most once.
-			if (Random.Range(0,100)<=oddsToPropage && !propageOcuped[direction]) {
+			if (Random.Range(0,100)<oddsToPropage && !propageOcuped[direction]) {
 				propageOcuped [direction] = true;
 				// Cloning gameObject copies its current, possibly reduced, emission, so the
 				// clone's emission is reset below.

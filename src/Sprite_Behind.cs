@@ -5,25 +5,27 @@ using UnityEngine;
 /// </summary>
 public class Sprite_Behind : MonoBehaviour
 {
-	private int previousLayer;
+	private static int previousLayer;
+	private static int inside;
 	private SpriteRenderer rend;
 
 	void Start ()
 	{
-		
+		inside = 0;
 	}
 
 	void OnTriggerEnter2D(Collider2D coll){
 		if (coll.gameObject.tag == "Player") {
 			rend = coll.GetComponent<SpriteRenderer> ();
-			// Saved per entry, so overlapping two of these can restore the raised value.
-			previousLayer = rend.sortingOrder;
+			// Saved on the first entry only, so overlapping two of these restores the player's own value.
+			if (inside++ == 0)
+				previousLayer = rend.sortingOrder;
 			rend.sortingOrder = 1;
 		}
 	}
 
 	void OnTriggerExit2D(Collider2D coll){
-		if (coll.gameObject.tag == "Player") {
+		if (coll.gameObject.tag == "Player" && --inside == 0) {
 			rend.sortingOrder = previousLayer;
 		}
 	}

@@ -87,6 +87,9 @@ public class JobTests
 		Assert.EndsWith ("playing EasterEgg", Play ("move 0 1", "wait 1.2"));
 		Assert.Contains ("order 1", Play ("move 0 -1", "wait 2.5"));
 		Assert.Contains ("order 5", Play ("move 0 1", "wait 1"));
+		Object.Instantiate (GameObject.Find ("WalkBehind"), new Vector3 (0, -5.5f, 0), Quaternion.identity);
+		Assert.Contains ("order 1", Play ("move 0 -1", "wait 1.9"));
+		Assert.Contains ("order 5", Play ("wait 1"));
 	}
 
 	[Fact]
